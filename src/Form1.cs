@@ -60,6 +60,31 @@ namespace ConrepEditor
 			return true;
 		}
 
+		private void LoadConrepXML(string datafile){
+			XmlDocument newdata = new XmlDocument();
+			try{
+				newdata.Load(datafile);
+			} catch(Exception e){
+				MessageBox.Show(e.ToString(),"Exception while loading Conrep data file.");
+				return;
+			}
+			data = newdata;
+			//remove the intro text or the previous file's panels
+			panel1.Controls.Clear();
+			controlmap.Clear();
+			//layout starts again in the left column
+			nextlocation = new Point(5,0);
+			lastp = new Panel();
+			XmlNode configsec;
+			//one control for each section the schema describes
+			foreach(XmlNode s in data.SelectNodes("/Conrep/Section[@name]")){
+				configsec = config.SelectSingleNode("/Conrep/Section[@name='"
+					+s.Attributes["name"].Value+"']");
+				if(configsec != null)
+					CreateControlForSection(s,configsec);
+			}
+		}
+
 		private void SaveConrepXML(string datafile){
 			XmlDocument newdocument = new XmlDocument();
 			//copy root element
