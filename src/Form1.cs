@@ -86,6 +86,9 @@ namespace ConrepEditor
 		}
 
 		private void SaveConrepXML(string datafile){
+			//nothing has been opened yet, so there is nothing to save
+			if(data.DocumentElement == null)
+				return;
 			XmlDocument newdocument = new XmlDocument();
 			//copy root element
 			newdocument.Load(new XmlNodeReader(newdocument.ImportNode(data.DocumentElement,false)));
@@ -104,11 +107,13 @@ namespace ConrepEditor
 				newdocument.DocumentElement.AppendChild(node);
 			}
 			try{
-				XmlTextWriter writer = new XmlTextWriter(datafile,System.Text.Encoding.UTF8);
-				writer.Formatting = Formatting.Indented;
-				newdocument.WriteContentTo(writer);
-				writer.Flush();
-				writer.Close();
+				//the writer is closed on the exception path too
+				using(XmlTextWriter writer = new XmlTextWriter(datafile,System.Text.Encoding.UTF8)){
+					writer.Formatting = Formatting.Indented;
+					newdocument.WriteContentTo(writer);
+					writer.Flush();
+					writer.Close();
+				}
 			} catch(Exception e){
 				MessageBox.Show(e.ToString(),"Exception while saving Conrep data file.");
 			}
@@ -212,9 +217,9 @@ namespace ConrepEditor
 						cb.Items.Add(n.Value);
 					}
 					XmlNode value = datasec.SelectSingleNode("text()");
-					// A value that is not among the schema's options gives index -1, which leaves
-					// nothing selected.
-					cb.SelectedIndex = cb.Items.IndexOf(value.Value);
+					// A value that is not among the schema's options, or no value at all, gives
+					// index -1, which leaves nothing selected.
+					cb.SelectedIndex = value == null ? -1 : cb.Items.IndexOf(value.Value);
 					cb.DropDownStyle = ComboBoxStyle.DropDownList;
 					p.Controls.Add(cb);
 					p.Size = new Size(l.Width + cb.Width,Math.Max(l.Height,cb.Height));
@@ -229,7 +234,8 @@ namespace ConrepEditor
 					// single value.
 					if(nodes == null || nodes.Count==0)
 						nodes = datasec.SelectNodes("text()");
-					if(nodes != null){
+					// With no value at all no control is registered, so saving copies the section.
+					if(nodes.Count > 0){
 						Point min = new Point(0,0);
 						Point maxmin = new Point(l.Width,0);
 						int length = 0;
@@ -297,7 +303,7 @@ namespace ConrepEditor
 					}
 				} else {
 					nodes = datasec.SelectNodes("text()");
-					if(nodes != null){
+					if(nodes.Count > 0){
 						TextBox tb = new TextBox();
 						tb.Location = new Point(l.Width,0);
 						tb.Enabled = false;

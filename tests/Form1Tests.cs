@@ -89,6 +89,15 @@ namespace ConrepEditor.Tests
 			Call(f, "LoadConrepXML", "sample.dat");
 			Assert.Equal(7, panel.Controls.Count);
 			Assert.Equal(new System.Drawing.Point(5, 0), panel.Controls[0].Location);
+
+			// Sections with no value open too; only the drop-down keeps a control, with nothing selected.
+			string empty = Path.GetTempFileName();
+			File.WriteAllText(empty, "<Conrep><Section name='NumLock_at_Boot'/><Section name='Asset_Tag'/><Section name='System_Serial'/></Conrep>");
+			Call(f, "LoadConrepXML", empty);
+			File.Delete(empty);
+			Assert.Equal(-1, ((ComboBox)Section(f, "NumLock_at_Boot")).SelectedIndex);
+			Assert.Null(Section(f, "Asset_Tag"));
+			Assert.Null(Section(f, "System_Serial"));
 		}
 
 		[Fact]
@@ -115,6 +124,11 @@ namespace ConrepEditor.Tests
 
 		[Fact]
 		public void SaveAsWritesTheEditsAndRenumbersMovedListItems(){
+			// Before any file is opened there is nothing to save.
+			string none = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dat");
+			Call(Started(), "SaveConrepXML", none);
+			Assert.False(File.Exists(none));
+
 			Form1 f = Opened();
 			((TextBox)Section(f, "Asset_Tag").Controls[1]).Text = "NEW-TAG";
 			((ComboBox)Section(f, "NumLock_at_Boot")).SelectedItem = "On";
