@@ -126,18 +126,17 @@ namespace ConrepEditor
 			// unchanged.
 			Control c = (Control) controlmap[sectionname];
 			if(c == null){
-				newsection = doc.ImportNode(datasec,true);
-				return newsection;
+				return doc.ImportNode(datasec,true);
 			}
 			// The exact type is compared, so a subclass of these controls would match no branch.
 			if(c.GetType()==typeof(Panel)){
 				// Two controls means the label plus one text box. The label is always Controls[0].
-				if(((Panel)c).Controls.Count == 2){
+				if(c.Controls.Count == 2){
 					newsection.AppendChild(doc.CreateTextNode(c.Controls[1].Text));
 				} else {
 					int i = 0;
 					string basename = configsection.SelectSingleNode("Fields/Field[1]/Field_name/text()").Value;
-					foreach(Control sub in ((Panel)c).Controls){
+					foreach(Control sub in c.Controls){
 						if(sub.GetType() == typeof(TextBox)){
 							XmlNode text;
 							// Multi-line values are written as basename0, basename1 and so on, in
@@ -506,7 +505,7 @@ namespace ConrepEditor
 			// Nothing happens with no selection or at the top. The selection follows the moved
 			// item.
 			if(ctl.SelectedIndex!=-1&&ctl.SelectedIndex!=0){
-				object s = (object)ctl.SelectedItem;
+				object s = ctl.SelectedItem;
 				ctl.Items[ctl.SelectedIndex] = ctl.Items[ctl.SelectedIndex-1];
 				ctl.Items[ctl.SelectedIndex-1] = s;
 				ctl.SelectedIndex--;
