@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ConrepEditor.Tests
 {
-	// Form1 is driven as Main and the File menu drive it; its private members are reached by
+	// Form1 is driven the way Main and the File menu drive it; its private members are reached by
 	// reflection. The shipped conrep.xml and allboards.xml are read from the build output.
 	public class Form1Tests
 	{
